@@ -1,0 +1,28 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class MultiplayerBuyGunMenu : DalvoMex.Utilities.Unity.Singleton.Singleton<MultiplayerBuyGunMenu> {
+    public GameObject buyMenu;
+
+    public AudioClip m_buySound;
+
+    public void Start() {
+        buyMenu = RoomMultiplayerMenu.instance.buyGunMenu;
+    }
+
+    public void ShowMenu() {
+        var activeweapon = FindObjectOfType<WeaponManager>();
+        activeweapon.SelectedWeapon.canFire = false;
+        buyMenu.SetActive(true);
+        GameResources.instance.CursorLocked = false;
+    }
+
+    public void HideMenu() {
+        try {
+            var activeweapon = FindObjectOfType<WeaponManager>();
+            activeweapon.SelectedWeapon.canFire = true;
+            buyMenu.SetActive(false);
+            GameResources.instance.CursorLocked = true;
+        } catch { }
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class QuitAndroid : MonoBehaviour {
+    public void Quit() {
+        Application.Quit();
+    }
+}
