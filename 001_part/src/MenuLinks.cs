@@ -2,6 +2,7 @@ using System;
 [System.Serializable]
 public partial class MenuLinks : UnityEngine.MonoBehaviour
 {
+    public bool isQuit;
     /// <summary>
     /// Unity calls this only when the object has a Collider, and GetComponent throws if there is no
     /// Renderer.

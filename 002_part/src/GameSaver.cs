@@ -138,7 +138,7 @@ public class GameSaver : MonoBehaviour
                         break;
                     case WeaponScript.gunType.SHOTGUN:
                         xsd.gunOneBullets = wm.allWeapons[2].ShotGun.bulletsLeft;
-                        xsd.gunOneClips = wm.allWeapons[2].machineGun.clips;
+                        xsd.gunOneClips = wm.allWeapons[2].ShotGun.clips;
                         break;
                 }
             if (wm.allWeapons.Count > 3)
@@ -153,7 +153,7 @@ public class GameSaver : MonoBehaviour
                         break;
                     case WeaponScript.gunType.SHOTGUN:
                         xsd.gunTwoBullets = wm.allWeapons[3].ShotGun.bulletsLeft;
-                        xsd.gunTwoClips = wm.allWeapons[3].machineGun.clips;
+                        xsd.gunTwoClips = wm.allWeapons[3].ShotGun.clips;
                         break;
                 }
         }

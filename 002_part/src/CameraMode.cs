@@ -1,0 +1,5 @@
+public enum CameraMode
+{
+    Default,
+    VehicleChase
+}

@@ -1,0 +1,6 @@
+public enum States
+{
+    Idle,
+    Attack,
+    nul
+}
