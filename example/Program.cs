@@ -21,7 +21,7 @@ public static class Program
         Directory.CreateDirectory(Application.persistentDataPath);
         File.Delete(Path.Combine(Application.persistentDataPath, "Saves.data"));
         Engine.RegisterLevel(Scene.Menu, () => { });
-        Engine.RegisterLevel(Scene.Level, () => Scene.SinglePlayerLevel(6));
+        Engine.RegisterLevel(Scene.Level, () => Scene.SinglePlayerLevel(8));
         Scene.Persistent("SpWave", "Zombies", 3);
         Application.LoadLevel(Scene.Level);
 
@@ -30,9 +30,9 @@ public static class Program
         Run(0.5f, player);
         Console.WriteLine("Weapon in hand: " + weapons.SelectedWeapon.weaponName + ", zombies alive: " + AiSpawner.Instance.aiAlive.Count);
 
-        Console.WriteLine("Holding the fire button for 4 seconds");
+        Console.WriteLine("Holding the fire button for 2 seconds");
         CFInput.SetMouseButton(0, true);
-        Run(4f, player);
+        Run(2f, player);
         CFInput.SetMouseButton(0, false);
         Run(0.1f, player);
         var gun = weapons.SelectedWeapon.machineGun;

@@ -96,7 +96,7 @@ public class ExplosionDamage : MonoBehaviour {
                                     }
                                     dels.Clear();
 
-                                    if (hit.transform.gameObject.transform.root.GetComponent<AI>().floaters.Count < 3) {
+                                    if (RoomMultiplayerMenu.instance.floaters.Count < 3) {
                                         // Created at the hit's screen position under the canvas.
                                         // anchorGo lets the text follow the hit object.
                                         GameObject floatingText = Instantiate(Singleton<SinglePlayerGameManager>.Instance.floatingDamageTextPrefab, Camera.main.WorldToScreenPoint(hit.transform.gameObject.transform.position), Quaternion.identity, Singleton<SinglePlayerGameManager>.Instance.canvas.transform);

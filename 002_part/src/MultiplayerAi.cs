@@ -331,7 +331,7 @@ public class MultiplayerAi : Photon.MonoBehaviour {
                 animation.clip = GetClip("Attack").animationClip;
                 animation.Play();
                 Debug.Log("why");
-                Fire();
+                StartCoroutine(Fire());
             } else {
                 animation.clip = GetClip("Attack").animationClip;
                 animation.Play();
