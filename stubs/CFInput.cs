@@ -1,6 +1,6 @@
 // Stand-in for the Control Freak input wrapper CFInput (the asset can't be had here): the host sets
-// keys, mouse buttons, named buttons and axes; "down" is true only in the frame a key or button
-// went down. Axes named "Mouse ..." are deltas of one frame and go back to 0 after it.
+// keys, mouse buttons and axes; "down" is true only in the frame a key or button went
+// down. Axes named "Mouse ..." are deltas of one frame and go back to 0 after it.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -11,51 +11,29 @@ public static class CFInput
     static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
     static readonly HashSet<int> mouseHeld = new HashSet<int>();
     static readonly HashSet<int> mouseDown = new HashSet<int>();
-    static readonly HashSet<string> buttonsHeld = new HashSet<string>();
     static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 
     // Host: presses (true) or releases (false) a key.
     public static void SetKey(KeyCode key, bool pressed)
     {
-        if (pressed)
-        {
-            if (keysHeld.Add(key))
-            {
-                keysDown.Add(key);
-            }
-        }
-        else
-        {
-            keysHeld.Remove(key);
-        }
+        Press(keysHeld, keysDown, key, pressed);
     }
 
     // Host: presses or releases a mouse button (0 left, 1 right, 2 middle).
     public static void SetMouseButton(int button, bool pressed)
     {
-        if (pressed)
-        {
-            if (mouseHeld.Add(button))
-            {
-                mouseDown.Add(button);
-            }
-        }
-        else
-        {
-            mouseHeld.Remove(button);
-        }
+        Press(mouseHeld, mouseDown, button, pressed);
     }
 
-    // Host: presses or releases a named button (e.g. "Fire1").
-    public static void SetButton(string buttonName, bool pressed)
+    static void Press<T>(HashSet<T> held, HashSet<T> down, T item, bool pressed)
     {
-        if (pressed)
+        if (!pressed)
         {
-            buttonsHeld.Add(buttonName);
+            held.Remove(item);
         }
-        else
+        else if (held.Add(item))
         {
-            buttonsHeld.Remove(buttonName);
+            down.Add(item);
         }
     }
 
@@ -83,11 +61,6 @@ public static class CFInput
     public static bool GetMouseButtonDown(int button)
     {
         return mouseDown.Contains(button);
-    }
-
-    public static bool GetButton(string buttonName)
-    {
-        return buttonsHeld.Contains(buttonName);
     }
 
     public static float GetAxis(string axisName)
@@ -121,7 +94,6 @@ public static class CFInput
         keysDown.Clear();
         mouseHeld.Clear();
         mouseDown.Clear();
-        buttonsHeld.Clear();
         axes.Clear();
     }
 }

@@ -99,7 +99,6 @@ public class AiSpawner : Singleton<AiSpawner>
             Feedback.ShowPopup(waves[0].msg, 3f);
             waveShown = true;
         }
-        aiAlive.RemoveAll(ai => ai == null);
         bool waveOut = true;
         foreach (var ai in waves[0].Ai)
         {

@@ -7,7 +7,7 @@ public class PhotonStream
 {
     private readonly Queue<object> values = new Queue<object>();
 
-    // A reading stream is made with the values a writing stream produced (see ToArray).
+    // A reading stream is made with the values the owner sent.
     public PhotonStream(bool write, params object[] incoming)
     {
         isWriting = write;
@@ -45,12 +45,6 @@ public class PhotonStream
             return null;
         }
         return values.Dequeue();
-    }
-
-    // The values still in the stream, in order.
-    public object[] ToArray()
-    {
-        return values.ToArray();
     }
 }
 
