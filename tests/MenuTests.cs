@@ -403,7 +403,8 @@ public class MenuTests : GameTest
     {
         var room = Add<RoomMultiplayerMenu>("Room");
         room.enabled = false;
-        room.Player = Add<CharacterController>("Player").gameObject;
+        Add<PhotonView>("Player").gameObject.AddComponent<PlayerNetworkController>();
+        room.Player.AddComponent<CharacterController>();
         room.Player.tag = "Player";
         room.Player.transform.position = new Vector3(0f, 0f, -5f);
         Scene.Child(room.Player, "Body").AddComponent<BoxCollider>().size = new Vector3(1f, 4f, 1f);

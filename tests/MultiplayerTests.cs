@@ -64,6 +64,7 @@ public class MultiplayerTests : GameTest
         player = Inactive("Player");
         player.tag = "Player";
         player.AddComponent<PlayerDamage>();
+        player.AddComponent<PhotonView>();
         player.AddComponent<PlayerNetworkController>().characterAnimation = player.AddComponent<CharacterAnimation>();
         player.AddComponent<CharacterController>();
         player.AddComponent<FPSinput>();
@@ -73,7 +74,6 @@ public class MultiplayerTests : GameTest
         player.AddComponent<AmmoDisplay>().weaponManager = Scene.Child(cam, "Holder").AddComponent<WeaponManager>();
         player.transform.position = Vector3.up;
         player.SetActive(true);
-        menu.Player = player;
     }
 
     static MultiplayerAi Wave(float walk, int health, bool guns = false)
@@ -125,7 +125,7 @@ public class MultiplayerTests : GameTest
         var o = Inactive("Other");
         var damage = o.AddComponent<PlayerDamage>();
         o.AddComponent<PlayerNetworkController>();
-        o.AddComponent<PhotonView>();
+        o.AddComponent<PhotonView>().isMine = false;
         o.AddComponent<SpawnProtection>();
         o.AddComponent<BoxCollider>();
         o.transform.position = at;
@@ -167,6 +167,7 @@ public class MultiplayerTests : GameTest
         act();
         Assert.Equal("You need $" + cost + " to buy " + need, Popup);
         Assert.Equal("40 3 0", State());
+        Assert.Equal("3", CrossplatformNadeButtons.Instance.GetComponentInChildren<Text>().text);
         Ui.upgradePoints = cost * 2;
         act();
         Assert.Equal(bought, Popup);
@@ -176,6 +177,17 @@ public class MultiplayerTests : GameTest
         Assert.Equal(full, Popup);
         Assert.Equal(cost, Ui.upgradePoints);
         Assert.Equal("$80", menu.buyMenu.GetComponentsInChildren<Text>()[3].text);
+    }
+
+    /// <summary>Job: the online player hands itself to the room and to the wave's humans; another player's joins only the humans.</summary>
+    [Fact]
+    public void OnlinePlayerJoinsTheRoom()
+    {
+        var humans = new GameObject("Humans").AddComponent<WaveHumanSpectatorManager>();
+        Match("WaveZombies");
+        var other = Other(Ahead);
+        Assert.Same(player, menu.Player);
+        Assert.Equal(new[] { player, other.gameObject }, humans.players);
     }
 
     /// <summary>The gun menu stops the gun and frees the cursor while shown.</summary>
@@ -267,6 +279,28 @@ public class MultiplayerTests : GameTest
         mover.spawns[0].position = new Vector3(5, 0, 5);
         go.SetActive(true);
         Assert.Equal(x, box.transform.position.x);
+    }
+
+    /// <summary>Rule: over many starts the object mover picks each spawn point, the last one too.</summary>
+    [Fact]
+    public void ObjectMoverPicksTheLastSpawnPointToo()
+    {
+        Room("WaveZombies");
+        var seen = new HashSet<float>();
+        for (int i = 0; i < 30; i++)
+        {
+            var go = Inactive("Mover");
+            var mover = go.AddComponent<MultiplayerObjectMover>();
+            mover.obj = go;
+            for (int x = 0; x < 2; x++)
+            {
+                mover.spawns.Add(new GameObject("Spawn").transform);
+                mover.spawns[x].position = new Vector3(x, 0, 0);
+            }
+            go.SetActive(true);
+            seen.Add(go.transform.position.x);
+        }
+        Assert.Equal(2, seen.Count);
     }
 
     /// <summary>Bullets damage an occupied enemy vehicle (any team in "DM"), not an empty, own-team or own one.</summary>

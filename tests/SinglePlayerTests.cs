@@ -139,7 +139,9 @@ public class SinglePlayerTests : GameTest
         buy.m_buySound = new AudioClip("Buy", 1f);
         var gun = AmmoDisplay.instance.weaponManager.SelectedWeapon.machineGun;
         var nades = AmmoDisplay.instance.weaponManager.allWeapons[1];
+        var label = CrossplatformNadeButtons.Instance.GetComponentInChildren<Text>();
         nades.grenadeLauncher.ammoCount = full ? 6 : 0;
+        label.text = nades.grenadeLauncher.ammoCount.ToString();
         nades.firedNadeOnce = full;
         if (!full)
         {
@@ -156,6 +158,7 @@ public class SinglePlayerTests : GameTest
         bool bought = left < points;
         Assert.Equal(bought || full, item == "Hp" ? hp.hp == 100 : item == "Ammo" ? gun.bulletsLeft == 30 && gun.clips == 4 : nades.grenadeLauncher.ammoCount == 6);
         Assert.Equal(bought, AudioSource.played.Any(p => p.clip == buy.m_buySound));
+        Assert.Equal(nades.grenadeLauncher.ammoCount.ToString(), label.text);
     }
 
     [Theory]

@@ -165,6 +165,25 @@ public class WeaponTests : GameTest, System.IDisposable
         Assert.Equal(3, gun.machineGun.clips);
     }
 
+    /// <summary>Rule: a gun switched away during its reload reloads again when it is taken back.</summary>
+    [Fact]
+    public void ReloadCutOffBySwitchingStartsAgain()
+    {
+        var weapons = Level(new[] { 0, 11, 1, 2 });
+        var gun = weapons.SelectedWeapon;
+        CFInput.SetMouseButton(0, true);
+        Run(0.1f);
+        CFInput.SetMouseButton(0, false);
+        Assert.True(gun.isReload);
+        Press(KeyCode.Alpha2);
+        Run(0.6f);
+        Press(KeyCode.Alpha1);
+        Run(2.5f);
+        Assert.False(gun.isReload);
+        Assert.Equal(30, gun.machineGun.bulletsLeft);
+        Assert.Equal(3, gun.machineGun.clips);
+    }
+
     /// <summary>Rule: a single-fire gun shoots once per press; an empty gun with no clips neither shoots nor reloads.</summary>
     [Fact]
     public void SingleFireAndEmptyGun()

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -12,7 +11,6 @@ public class AI : MonoBehaviour
     public int HeadshotReward = 100;
     public bool isBoss;
     public string reactClip = "React";
-    public List<GameObject> floaters = new List<GameObject>();
 
     public void ApplyDamage(int damage)
     {

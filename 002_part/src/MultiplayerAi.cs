@@ -79,8 +79,8 @@ public class MultiplayerAi : Photon.MonoBehaviour {
         if (!PhotonNetwork.isMasterClient) {
             navMeshAgent.enabled = false;
         } else {
-            int attackSoundIndex = UnityEngine.Random.Range(0, attackSounds.Length - 1);
-            int aggroSoundIndex = UnityEngine.Random.Range(0, aggroSounds.Length - 1);
+            int attackSoundIndex = UnityEngine.Random.Range(0, attackSounds.Length);
+            int aggroSoundIndex = UnityEngine.Random.Range(0, aggroSounds.Length);
             photonView.RPC("SetAttackSound", PhotonTargets.AllBuffered, attackSoundIndex);
             photonView.RPC("SetAggroSound", PhotonTargets.AllBuffered, aggroSoundIndex);
         }
@@ -331,7 +331,7 @@ public class MultiplayerAi : Photon.MonoBehaviour {
                 animation.clip = GetClip("Attack").animationClip;
                 animation.Play();
                 Debug.Log("why");
-                StartCoroutine(Fire());
+                Fire();
             } else {
                 animation.clip = GetClip("Attack").animationClip;
                 animation.Play();
@@ -419,7 +419,7 @@ public class MultiplayerAi : Photon.MonoBehaviour {
             return clip;
         } else if (id == "Walk") {
             if (walkClip == null) {
-                walkClip = walkClips[Random.Range(0, walkClips.Length - 1)];
+                walkClip = walkClips[Random.Range(0, walkClips.Length)];
                 defaultSpeed = walkClip.walkSpeed;
             }
             return walkClip;

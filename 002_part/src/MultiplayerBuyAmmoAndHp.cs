@@ -116,11 +116,10 @@ public class MultiplayerBuyAmmoAndHp : DalvoMex.Utilities.Unity.Singleton.Single
                 weaponmanager.allWeapons[1].grenadeLauncher.ammoCount = maxNades;
                 weaponmanager.allWeapons[1].firedNadeOnce = true;
                 IngameInterface.instance.upgradePoints -= m_costOfNades;
+                CrossplatformNadeButtons.Instance.GetComponentInChildren<Text>().text = maxNades.ToString();
             } else {
                 Feedback.ShowPopup("You already have " + maxNades + " nades!", 2f);
             }
         }
-
-        CrossplatformNadeButtons.Instance.GetComponentInChildren<Text>().text = maxNades.ToString();
     }
 }

@@ -7,7 +7,7 @@ public class MultiplayerObjectMover : MonoBehaviour {
 
     void Awake() {
         if (PhotonNetwork.isMasterClient && PhotonNetwork.room.customProperties["GameMode"].ToString() == "WaveZombies") {
-            obj.transform.position = spawns[Random.Range(0, spawns.Count - 1)].position;
+            obj.transform.position = spawns[Random.Range(0, spawns.Count)].position;
         }
     }
 }

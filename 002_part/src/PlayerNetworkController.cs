@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Marks the root of an online player.
+/// Marks the root of an online player, and hands this client's own player to the room and every
+/// player to the wave's human list when it wakes.
 /// </summary>
 public class PlayerNetworkController : MonoBehaviour
 {
@@ -11,6 +12,14 @@ public class PlayerNetworkController : MonoBehaviour
     void Awake()
     {
         playerDamage = GetComponent<PlayerDamage>();
+        if (gameObject.GetPhotonView().isMine)
+        {
+            RoomMultiplayerMenu.instance.Player = gameObject;
+        }
+        if (WaveHumanSpectatorManager.instance)
+        {
+            WaveHumanSpectatorManager.instance.players.Add(gameObject);
+        }
     }
 }
 

@@ -157,12 +157,9 @@ public class SingleplayerBuyHpAndAmmoMenu : Singleton<SingleplayerBuyHpAndAmmoMe
                 weaponManager.allWeapons[1].grenadeLauncher.ammoCount = maxNades;
                 weaponManager.allWeapons[1].firedNadeOnce = true;
                 Singleton<SinglePlayerGameManager>.Instance.upgradePoints -= m_costOfNades;
+                CrossplatformNadeButtons.Instance.GetComponentInChildren<Text>().text = maxNades.ToString();
             }
         }
-
-        // The grenade button label is reset to maxNades on every call, including when the purchase
-        // was refused.
-        CrossplatformNadeButtons.Instance.GetComponentInChildren<Text>().text = maxNades.ToString();
     }
 
     public void Update()

@@ -36,7 +36,6 @@ public class WeaponScript : MonoBehaviour
     [Serializable]
     public class Shotgun : Gun
     {
-        public int pellets = 8;
     }
 
     [Serializable]
@@ -165,13 +164,9 @@ public class WeaponScript : MonoBehaviour
         if (trigger && canFire && !isReload && gun.bulletsLeft > 0 && Time.time >= nextFireTime)
         {
             nextFireTime = Time.time + gun.fireRate;
-            int shots = GunType == gunType.SHOTGUN ? ShotGun.pellets : 1;
-            for (int i = 0; i < shots; i++)
-            {
-                GameObject shot = Instantiate(bullet, muzzle.position, muzzle.rotation);
-                shot.GetComponent<Bullet>().firedByPlayer = true;
-                shot.GetComponent<Bullet>().doDamage = true;
-            }
+            GameObject shot = Instantiate(bullet, muzzle.position, muzzle.rotation);
+            shot.GetComponent<Bullet>().firedByPlayer = true;
+            shot.GetComponent<Bullet>().doDamage = true;
             gun.bulletsLeft--;
             Animate("Fire");
         }
@@ -220,11 +215,19 @@ public class WeaponScript : MonoBehaviour
         ShotGun.clips = defaultShotgunClips;
         ShotGun.bulletsLeft = ShotGun.bulletsPerClip;
         grenadeLauncher.ammoCount = grenadeLauncherDefaultAmmo;
+        if (weaponManager && weaponManager.allWeapons.IndexOf(this) == 1)
+        {
+            CrossplatformNadeButtons.Instance.GetComponentInChildren<Text>().text = grenadeLauncher.ammoCount.ToString();
+        }
     }
 
+    /// <summary>
+    /// A reload cut off by switching away (deactivation stops its coroutine) starts again.
+    /// </summary>
     void selectWeapon()
     {
         selected = true;
+        isReload = false;
         Animate("takeIn");
     }
 

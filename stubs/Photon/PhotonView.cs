@@ -37,11 +37,8 @@ public class PhotonView : Photon.MonoBehaviour
     // Calls sent with a buffered target, in order: method name and arguments.
     internal List<KeyValuePair<string, object[]>> bufferedCalls = new List<KeyValuePair<string, object[]>>();
 
-    // Offline every view belongs to the local player.
-    public bool isMine
-    {
-        get { return true; }
-    }
+    // Offline every view belongs to the local player, unless the host marks it as another's.
+    public bool isMine = true;
 
     public PhotonPlayer owner
     {
