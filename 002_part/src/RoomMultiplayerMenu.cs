@@ -6,8 +6,7 @@ using Hashtable = ExitGames.Client.Photon.Hashtable;
 /// The online match manager. It sits disabled in single-player scenes too: whether it is active
 /// and enabled is how the other scripts tell an online match, so instance is set in Awake.
 /// </summary>
-public class RoomMultiplayerMenu : Photon.MonoBehaviour
-{
+public class RoomMultiplayerMenu : Photon.MonoBehaviour {
     public static RoomMultiplayerMenu instance;
 
     public GameObject Player;
@@ -19,23 +18,20 @@ public class RoomMultiplayerMenu : Photon.MonoBehaviour
     public GameObject weaponsAvailableGrid;
     public List<GameObject> floaters = new List<GameObject>();
 
-    void Awake()
-    {
+    void Awake() {
         instance = this;
     }
 
     /// <summary>
     /// Takes the mode from the room and starts the local kill count, which the hit code adds to.
     /// </summary>
-    void Start()
-    {
+    void Start() {
         gameMode = (string)PhotonNetwork.room.customProperties["GameMode"];
         PhotonNetwork.player.SetCustomProperties(new Hashtable { { "Kills", 0 } });
     }
 
     [PunRPC]
-    void PlayerKilledAi(string playerName)
-    {
+    void PlayerKilledAi(string playerName) {
         Feedback.ShowPopup(playerName + " killed an enemy", 2f);
     }
 }

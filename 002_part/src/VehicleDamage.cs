@@ -1,12 +1,10 @@
 using UnityEngine;
 
-public class VehicleDamage : MonoBehaviour
-{
+public class VehicleDamage : MonoBehaviour {
     public float health = 1000f;
     public PhotonPlayer lastAttacker;
 
-    public void ApplyDamage(float damage, PhotonPlayer attacker)
-    {
+    public void ApplyDamage(float damage, PhotonPlayer attacker) {
         health -= damage;
         lastAttacker = attacker;
     }
