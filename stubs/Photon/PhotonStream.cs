@@ -1,5 +1,6 @@
 // Stand-in for Photon PUN classic's PhotonStream and PhotonMessageInfo (PUN can't be had here):
-// the stream is a queue of boxed values, written by the owner and read back in the same order.
+// offline nothing makes a stream, so OnPhotonSerializeView is never called. The stream is a queue
+// of boxed values, read back in the order they were sent.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -7,20 +8,7 @@ public class PhotonStream
 {
     private readonly Queue<object> values = new Queue<object>();
 
-    // A reading stream is made with the values the owner sent.
-    public PhotonStream(bool write, params object[] incoming)
-    {
-        isWriting = write;
-        if (incoming != null)
-        {
-            foreach (object value in incoming)
-            {
-                values.Enqueue(value);
-            }
-        }
-    }
-
-    public bool isWriting { get; private set; }
+    public bool isWriting { get; }
 
     public void SendNext(object obj)
     {

@@ -1,9 +1,8 @@
 // Stand-in for Photon PUN classic's PhotonView, Photon.MonoBehaviour, PunRPC and the
 // GetPhotonView extension (PUN can't be had here). There are no other clients: an RPC runs
-// the [PunRPC] method on this client at once, and buffered calls are only kept in a list.
+// the [PunRPC] method on this client at once.
 using System;
 using System.Collections;
-using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 
@@ -34,9 +33,6 @@ public static class Extensions
 
 public class PhotonView : Photon.MonoBehaviour
 {
-    // Calls sent with a buffered target, in order: method name and arguments.
-    internal List<KeyValuePair<string, object[]>> bufferedCalls = new List<KeyValuePair<string, object[]>>();
-
     // Offline every view belongs to the local player.
     public bool isMine
     {
@@ -53,10 +49,6 @@ public class PhotonView : Photon.MonoBehaviour
         if (parameters == null)
         {
             parameters = new object[0];
-        }
-        if (target == PhotonTargets.AllBuffered)
-        {
-            bufferedCalls.Add(new KeyValuePair<string, object[]>(methodName, parameters));
         }
         Execute(methodName, parameters);
     }
@@ -97,36 +89,11 @@ public class PhotonView : Photon.MonoBehaviour
     {
         foreach (MethodInfo method in Messages.Find(type, methodName))
         {
-            if (method.IsDefined(typeof(PunRPC), true) && Accepts(method.GetParameters(), parameters))
+            if (method.IsDefined(typeof(PunRPC), true) && Messages.Fits(method, parameters))
             {
                 return method;
             }
         }
         return null;
-    }
-
-    private static bool Accepts(ParameterInfo[] declared, object[] parameters)
-    {
-        if (declared.Length != parameters.Length)
-        {
-            return false;
-        }
-        for (int i = 0; i < declared.Length; i++)
-        {
-            Type type = declared[i].ParameterType;
-            object value = parameters[i];
-            if (value == null)
-            {
-                if (type.IsValueType && Nullable.GetUnderlyingType(type) == null)
-                {
-                    return false;
-                }
-            }
-            else if (!type.IsInstanceOfType(value))
-            {
-                return false;
-            }
-        }
-        return true;
     }
 }

@@ -16,10 +16,6 @@ namespace UnityEngine
 
     public class AnimationClip : Object
     {
-        AnimationClip()
-        {
-        }
-
         public AnimationClip(string name, float length)
         {
             this.name = name;
@@ -39,33 +35,13 @@ namespace UnityEngine
 
     public class AnimationState : TrackedReference
     {
-        internal Animation owner;
         internal bool playing;
-        internal float fadeOut = -1f;   // seconds left of a cross-fade out; < 0 when not fading
-        internal bool queued;
 
-        AnimationState()
+        internal AnimationState(string name, AnimationClip clip)
         {
-        }
-
-        internal AnimationState(Animation owner, string name, AnimationClip clip)
-        {
-            this.owner = owner;
             this.name = name;
             this.clip = clip;
             speed = 1f;
-        }
-
-        internal AnimationState CopyFor(Animation newOwner)
-        {
-            AnimationState copy = new AnimationState(newOwner, name, clip);
-            copy.speed = speed;
-            copy.time = time;
-            copy.wrapMode = wrapMode;
-            copy.playing = playing;
-            copy.fadeOut = fadeOut;
-            copy.queued = queued;
-            return copy;
         }
 
         public string name { get; private set; }
@@ -82,18 +58,14 @@ namespace UnityEngine
         internal void Halt()
         {
             playing = false;
-            fadeOut = -1f;
             time = 0f;
         }
     }
 
     public class Animation : Behaviour
     {
-        const float FadeLength = 0.3f;
-
         List<AnimationState> states = new List<AnimationState>();
-        List<AnimationState> queue = new List<AnimationState>();   // waiting queued copies
-        List<AnimationState> running = new List<AnimationState>(); // queued copies now playing
+        List<AnimationState> queue = new List<AnimationState>();   // states waiting to play
         AnimationClip defaultClip;
 
         public WrapMode wrapMode { get; set; }
@@ -106,7 +78,7 @@ namespace UnityEngine
                 defaultClip = value;
                 if (value != null && Find(value.name) == null)
                 {
-                    states.Add(new AnimationState(this, value.name, value));
+                    states.Add(new AnimationState(value.name, value));
                 }
             }
         }
@@ -120,7 +92,6 @@ namespace UnityEngine
         {
             get
             {
-                Own();
                 foreach (AnimationState s in states)
                 {
                     if (s.playing)
@@ -128,7 +99,7 @@ namespace UnityEngine
                         return true;
                     }
                 }
-                return running.Count > 0;
+                return false;
             }
         }
 
@@ -140,7 +111,7 @@ namespace UnityEngine
             {
                 states.Remove(old);
             }
-            states.Add(new AnimationState(this, newName, clip));
+            states.Add(new AnimationState(newName, clip));
         }
 
         public AnimationClip GetClip(string name)
@@ -152,18 +123,7 @@ namespace UnityEngine
         public bool IsPlaying(string name)
         {
             AnimationState s = Find(name);
-            if (s != null && s.playing)
-            {
-                return true;
-            }
-            foreach (AnimationState r in running)
-            {
-                if (r.name == name)
-                {
-                    return true;
-                }
-            }
-            return false;
+            return s != null && s.playing;
         }
 
         public bool Play()
@@ -186,39 +146,16 @@ namespace UnityEngine
             }
             StopAllBut(s);
             s.playing = true;
-            s.fadeOut = -1f;
             return true;
         }
 
-        // The named state starts (or goes on); the others fade out over 0.3 s and then stop.
+        // No fading here: the named state plays at once, as with Play.
         public void CrossFade(string animation)
         {
-            AnimationState s = Find(animation);
-            if (s == null)
-            {
-                Debug.Log("The animation state " + animation + " could not be played because it couldn't be found!");
-                return;
-            }
-            queue.Clear();
-            foreach (AnimationState other in states)
-            {
-                if (other != s && other.playing && other.fadeOut < 0f)
-                {
-                    other.fadeOut = FadeLength;
-                }
-            }
-            foreach (AnimationState other in running)
-            {
-                if (other.fadeOut < 0f)
-                {
-                    other.fadeOut = FadeLength;
-                }
-            }
-            s.playing = true;
-            s.fadeOut = -1f;
+            Play(animation);
         }
 
-        // A copy of the named state starts once everything before it has finished.
+        // The named state starts from 0 once nothing else plays.
         public AnimationState CrossFadeQueued(string animation)
         {
             AnimationState s = Find(animation);
@@ -226,17 +163,12 @@ namespace UnityEngine
             {
                 return null;
             }
-            AnimationState copy = s.CopyFor(this);
-            copy.playing = false;
-            copy.fadeOut = -1f;
-            copy.time = 0f;
-            copy.queued = true;
-            queue.Add(copy);
+            queue.Add(s);
             if (!isPlaying)
             {
                 StartNextQueued();
             }
-            return copy;
+            return s;
         }
 
         public void Rewind(string name)
@@ -264,19 +196,9 @@ namespace UnityEngine
 
         internal override void EngineFrame(float deltaTime)
         {
-            Own();
             foreach (AnimationState s in states)
             {
                 Advance(s, deltaTime);
-            }
-            for (int i = 0; i < running.Count; i++)
-            {
-                Advance(running[i], deltaTime);
-                if (!running[i].playing)
-                {
-                    running.RemoveAt(i);
-                    i--;
-                }
             }
             if (!isPlaying)
             {
@@ -291,15 +213,6 @@ namespace UnityEngine
                 return;
             }
             s.time += deltaTime * s.speed;
-            if (s.fadeOut >= 0f)
-            {
-                s.fadeOut -= deltaTime;
-                if (s.fadeOut <= 0f)
-                {
-                    s.Halt();
-                    return;
-                }
-            }
             if (EffectiveWrap(s) != WrapMode.Loop && s.time >= s.length)
             {
                 s.Halt();
@@ -323,13 +236,12 @@ namespace UnityEngine
             }
             AnimationState next = queue[0];
             queue.RemoveAt(0);
+            next.time = 0f;
             next.playing = true;
-            running.Add(next);
         }
 
         void StopAllBut(AnimationState keep)
         {
-            Own();
             foreach (AnimationState s in states)
             {
                 if (s != keep)
@@ -338,12 +250,10 @@ namespace UnityEngine
                 }
             }
             queue.Clear();
-            running.Clear();
         }
 
         AnimationState Find(string name)
         {
-            Own();
             foreach (AnimationState s in states)
             {
                 if (s.name == name)
@@ -352,27 +262,6 @@ namespace UnityEngine
                 }
             }
             return null;
-        }
-
-        // A copy made by Instantiate may still share the original's states: give it its own.
-        void Own()
-        {
-            if (states.Count > 0 && states[0].owner != this)
-            {
-                states = Copy(states);
-                queue = Copy(queue);
-                running = Copy(running);
-            }
-        }
-
-        List<AnimationState> Copy(List<AnimationState> list)
-        {
-            List<AnimationState> copy = new List<AnimationState>();
-            foreach (AnimationState s in list)
-            {
-                copy.Add(s.CopyFor(this));
-            }
-            return copy;
         }
     }
 
@@ -393,10 +282,6 @@ namespace UnityEngine
 
     public class AudioClip : Object
     {
-        AudioClip()
-        {
-        }
-
         public AudioClip(string name, float length)
         {
             this.name = name;
@@ -417,15 +302,8 @@ namespace UnityEngine
 
         public static readonly List<Played> played = new List<Played>();
 
-        float playingFor;
-
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
-
-        public bool isPlaying
-        {
-            get { return playingFor > 0f; }
-        }
 
         public void Play()
         {
@@ -433,31 +311,17 @@ namespace UnityEngine
             {
                 return;
             }
-            playingFor = clip.length;
             Record(clip, transform.position);
         }
 
-        // Plays on a temporary object at the point, which removes itself after the clip's length.
+        // Records the clip at the point; nothing is played.
         public static void PlayClipAtPoint(AudioClip clip, Vector3 position)
         {
             if (clip == null)
             {
                 return;
             }
-            GameObject go = new GameObject("One shot audio");
-            go.transform.position = position;
-            AudioSource source = go.AddComponent<AudioSource>();
-            source.clip = clip;
-            source.Play();
-            Destroy(go, clip.length);
-        }
-
-        internal override void EngineFrame(float deltaTime)
-        {
-            if (playingFor > 0f)
-            {
-                playingFor -= deltaTime;
-            }
+            Record(clip, position);
         }
 
         internal static void Reset()

@@ -86,8 +86,6 @@ namespace UnityEngine
 
     public class RectOffset
     {
-        internal object owner;   // the layout group whose padding this is
-
         public int top { get; set; }
     }
 }

@@ -38,7 +38,7 @@ namespace UnityEngine
             internal double due;
         }
 
-        // Runs one frame of the given length (seconds of real time; scaled by Time.timeScale).
+        // Runs one frame of the given length in seconds.
         public static void Frame(float deltaTime)
         {
             if (deltaTime < 0f)
@@ -46,10 +46,8 @@ namespace UnityEngine
                 deltaTime = 0f;
             }
             Time.frameCount++;
-            Time.unscaledDelta = deltaTime;
-            Time.frameDelta = deltaTime * Time.timeScale;
+            Time.frameDelta = deltaTime;
             Time.now += Time.frameDelta;
-            Time.realtime += deltaTime;
 
             RunStarts();
             fixedAccumulator += Time.frameDelta;
@@ -198,8 +196,8 @@ namespace UnityEngine
             return !go.destroyed && go.inScene && go.activeInHierarchy;
         }
 
-        // Awake (first time) and OnEnable for scripts that are now active; coroutines stop and
-        // OnDisable runs for scripts that are no longer active.
+        // Awake (first time) and OnEnable for scripts that are now active; coroutines stop for
+        // scripts that are no longer active.
         internal static void Sync(GameObject root)
         {
             List<GameObject> tree = new List<GameObject>();
@@ -248,11 +246,7 @@ namespace UnityEngine
             else
             {
                 StopCoroutines(mb);
-                if (mb.live)
-                {
-                    mb.live = false;
-                    Messages.Callback(mb, "OnDisable");
-                }
+                mb.live = false;
             }
         }
 
@@ -267,10 +261,9 @@ namespace UnityEngine
                 mb.live = true;
                 Messages.Callback(mb, "OnEnable");
             }
-            else if (!mb.enabledFlag && mb.live)
+            else if (!mb.enabledFlag)
             {
                 mb.live = false;
-                Messages.Callback(mb, "OnDisable");
             }
         }
 
@@ -331,7 +324,7 @@ namespace UnityEngine
         {
             Coroutine co = new Coroutine();
             co.script = script;
-            co.stack.Push(routine);
+            co.routine = routine;
             coroutines.Add(co);
             Advance(co);
             return co;
@@ -351,65 +344,47 @@ namespace UnityEngine
         // Runs the coroutine up to its next yield and records what it waits for.
         static void Advance(Coroutine co)
         {
-            while (!co.done)
+            bool moved;
+            try
             {
-                if (co.stack.Count == 0)
-                {
-                    co.done = true;
-                    return;
-                }
-                IEnumerator top = co.stack.Peek();
-                bool moved;
-                try
-                {
-                    moved = top.MoveNext();
-                }
-                catch (Exception e)
-                {
-                    Debug.LogException(e);
-                    co.done = true;
-                    return;
-                }
-                if (!moved)
-                {
-                    co.stack.Pop();
-                    continue;
-                }
-                object y = top.Current;
-                if (y is IEnumerator)
-                {
-                    co.stack.Push((IEnumerator)y);
-                    continue;
-                }
-                co.frame = Time.frameCount;
-                co.waitingOn = null;
-                co.dueTime = 0;
-                co.dueRealtime = 0;
-                if (y is WaitForSeconds)
-                {
-                    co.wait = Coroutine.Wait.NextFrame;
-                    co.dueTime = Time.now + ((WaitForSeconds)y).seconds;
-                }
-                else if (y is WaitForSecondsRealtime)
-                {
-                    co.wait = Coroutine.Wait.NextFrame;
-                    co.dueRealtime = Time.realtime + ((WaitForSecondsRealtime)y).seconds;
-                }
-                else if (y is WaitForFixedUpdate)
-                {
-                    co.wait = Coroutine.Wait.FixedUpdate;
-                }
-                else if (y is WaitForEndOfFrame)
-                {
-                    co.wait = Coroutine.Wait.EndOfFrame;
-                }
-                else
-                {
-                    // null or anything else: the next frame; a Coroutine: once it has finished.
-                    co.wait = Coroutine.Wait.NextFrame;
-                    co.waitingOn = y as Coroutine;
-                }
+                moved = co.routine.MoveNext();
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+                co.done = true;
                 return;
+            }
+            if (!moved)
+            {
+                co.done = true;
+                return;
+            }
+            object y = co.routine.Current;
+            co.frame = Time.frameCount;
+            co.dueTime = 0;
+            if (y is WaitForSeconds)
+            {
+                co.wait = Coroutine.Wait.NextFrame;
+                co.dueTime = Time.now + ((WaitForSeconds)y).seconds;
+            }
+            else if (y is WaitForSecondsRealtime)
+            {
+                co.wait = Coroutine.Wait.NextFrame;
+                co.dueTime = Time.now + ((WaitForSecondsRealtime)y).seconds;
+            }
+            else if (y is WaitForFixedUpdate)
+            {
+                co.wait = Coroutine.Wait.FixedUpdate;
+            }
+            else if (y is WaitForEndOfFrame)
+            {
+                co.wait = Coroutine.Wait.EndOfFrame;
+            }
+            else
+            {
+                // null or anything else: the next frame.
+                co.wait = Coroutine.Wait.NextFrame;
             }
         }
 
@@ -428,8 +403,7 @@ namespace UnityEngine
                 }
                 if (wait == Coroutine.Wait.NextFrame)
                 {
-                    if (co.frame >= Time.frameCount || Time.now < co.dueTime || Time.realtime < co.dueRealtime
-                        || ((object)co.waitingOn != null && !co.waitingOn.done))
+                    if (co.frame >= Time.frameCount || Time.now < co.dueTime)
                     {
                         continue;
                     }
@@ -556,7 +530,7 @@ namespace UnityEngine
         }
     }
 
-    // What StartCoroutine returns; yielding it waits until that coroutine has finished.
+    // What StartCoroutine returns: one routine and what it waits for.
     public sealed class Coroutine
     {
         internal enum Wait
@@ -567,12 +541,10 @@ namespace UnityEngine
         }
 
         internal MonoBehaviour script;
-        internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
+        internal IEnumerator routine;
         internal Wait wait;
         internal int frame;
         internal double dueTime;
-        internal double dueRealtime;
-        internal Coroutine waitingOn;
         internal bool done;
 
         internal Coroutine()
@@ -580,7 +552,7 @@ namespace UnityEngine
         }
     }
 
-    // Resumes once this many seconds of scaled game time have passed (never while timeScale is 0).
+    // Resumes once this many seconds of game time have passed.
     public sealed class WaitForSeconds
     {
         internal readonly float seconds;
@@ -591,7 +563,7 @@ namespace UnityEngine
         }
     }
 
-    // Resumes once this many seconds of unscaled time have passed.
+    // timeScale is always 1 here, so this resumes as WaitForSeconds does.
     public sealed class WaitForSecondsRealtime
     {
         internal readonly float seconds;
@@ -615,23 +587,17 @@ namespace UnityEngine
     public static class Time
     {
         internal static double now;
-        internal static double realtime;
         internal static float frameDelta;
-        internal static float unscaledDelta;
         internal static int frameCount;
-        static float scale = 1f;
 
         internal static void Reset()
         {
             now = 0;
-            realtime = 0;
             frameDelta = 0f;
-            unscaledDelta = 0f;
             frameCount = 0;
-            scale = 1f;
         }
 
-        // Scaled seconds of this frame; the step length inside FixedUpdate.
+        // Seconds of this frame; the step length inside FixedUpdate.
         public static float deltaTime
         {
             get { return Engine.inFixedStep ? fixedDeltaTime : frameDelta; }
@@ -642,27 +608,22 @@ namespace UnityEngine
             get { return 0.02f; }
         }
 
+        // Nothing sets it, so game time runs as fast as real time.
         public static float timeScale
         {
-            get { return scale; }
-            set { scale = value < 0f ? 0f : value; }
+            get { return 1f; }
         }
 
-        // Scaled game time since the start.
+        // Game time since the start: the sum of the frame lengths.
         public static float time
         {
             get { return (float)now; }
         }
 
-        // The loop's unscaled clock: the sum of the frame lengths, whatever timeScale is.
+        // The same clock as time, since timeScale is always 1.
         public static float realtimeSinceStartup
         {
-            get { return (float)realtime; }
-        }
-
-        public static float unscaledDeltaTime
-        {
-            get { return unscaledDelta; }
+            get { return (float)now; }
         }
     }
 

@@ -136,10 +136,6 @@ namespace UnityEngine
         {
             foreach (GameObject go in Engine.SceneObjects())
             {
-                if (typeof(T) == typeof(GameObject))
-                {
-                    return (T)(Object)go;
-                }
                 foreach (Component c in go.components)
                 {
                     if (c is T && !c.destroyed)
@@ -156,11 +152,6 @@ namespace UnityEngine
             List<T> found = new List<T>();
             foreach (GameObject go in Engine.SceneObjects())
             {
-                if (typeof(T) == typeof(GameObject))
-                {
-                    found.Add((T)(Object)go);
-                    continue;
-                }
                 foreach (Component c in go.components)
                 {
                     if (c is T && !c.destroyed)
@@ -331,14 +322,10 @@ namespace UnityEngine
         {
         }
 
-        public GameObject(string name) : this(name, false)
-        {
-        }
-
-        internal GameObject(string name, bool rectTransform)
+        public GameObject(string name)
         {
             this.name = name;
-            Transform t = rectTransform ? new RectTransform() : new Transform();
+            Transform t = new Transform();
             t.gameObjectRef = this;
             components.Add(t);
             Engine.objects.Add(this);
@@ -404,10 +391,6 @@ namespace UnityEngine
         // [RequireComponent] types are added first; Awake and OnEnable run before this returns.
         internal Component AddComponent(Type type)
         {
-            if (typeof(Transform).IsAssignableFrom(type))
-            {
-                return ReplaceTransform(type);
-            }
             foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
             {
                 if (rc.type != null && GetComponent(rc.type) == null)
@@ -425,35 +408,6 @@ namespace UnityEngine
                 Engine.SyncBehaviour(mb);
             }
             return c;
-        }
-
-        // A RectTransform takes the place of the plain Transform (UI objects).
-        Component ReplaceTransform(Type type)
-        {
-            Transform old = transform;
-            if (old.GetType() == type || type == typeof(Transform))
-            {
-                return old;
-            }
-            Transform t = (Transform)Activator.CreateInstance(type, true);
-            t.gameObjectRef = this;
-            t.localPos = old.localPos;
-            t.localRot = old.localRot;
-            t.localScl = old.localScl;
-            t.parentRef = old.parentRef;
-            t.children = old.children;
-            foreach (Transform child in t.children)
-            {
-                child.parentRef = t;
-            }
-            if ((object)t.parentRef != null)
-            {
-                int i = t.parentRef.children.IndexOf(old);
-                t.parentRef.children[i] = t;
-            }
-            components[0] = t;
-            old.destroyed = true;
-            return t;
         }
 
         public T GetComponent<T>()
@@ -747,7 +701,7 @@ namespace UnityEngine
             Vector3 dir = worldPosition - position;
             if (dir != Vector3.zero)
             {
-                rotation = Quaternion.LookRotation(dir, Vector3.up);
+                rotation = Quaternion.LookRotation(dir);
             }
         }
 
@@ -847,7 +801,7 @@ namespace UnityEngine
             return found;
         }
 
-        static bool Fits(MethodInfo m, object[] args)
+        internal static bool Fits(MethodInfo m, object[] args)
         {
             ParameterInfo[] ps = m.GetParameters();
             if (ps.Length != args.Length)
@@ -884,35 +838,6 @@ namespace UnityEngine
                 mb.StartCoroutine(routine);
             }
             return result;
-        }
-
-        // Calls the method whose parameters take args on every script of the object.
-        // Returns whether any script had such a method.
-        internal static bool Call(GameObject go, string method, object[] args)
-        {
-            if (args == null)
-            {
-                args = new object[0];
-            }
-            bool any = false;
-            foreach (Component c in go.components.ToArray())
-            {
-                MonoBehaviour mb = c as MonoBehaviour;
-                if ((object)mb == null || mb.destroyed)
-                {
-                    continue;
-                }
-                foreach (MethodInfo m in Find(mb.GetType(), method))
-                {
-                    if (Fits(m, args))
-                    {
-                        any = true;
-                        Run(mb, m, args);
-                        break;
-                    }
-                }
-            }
-            return any;
         }
 
         // SendMessage: the method takes the value as its one parameter, or takes none.
@@ -1002,16 +927,6 @@ namespace UnityEngine
                 source = ((Component)(Object)original).gameObjectRef;
             }
             Dictionary<object, object> map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
-            if ((object)source == null)
-            {
-                // A plain asset (material, clip...): a copy of its fields.
-                Object copy = (Object)Activator.CreateInstance(original.GetType(), true);
-                map[original] = copy;
-                CopyFields(original, copy, map);
-                copy.destroyed = false;
-                copy.name = original.name + "(Clone)";
-                return (T)copy;
-            }
             GameObject clone = CloneTree(source, null, map);
             foreach (KeyValuePair<object, object> pair in new List<KeyValuePair<object, object>>(map))
             {
@@ -1049,7 +964,7 @@ namespace UnityEngine
         // The objects and components, with no fields copied yet and no callbacks.
         static GameObject CloneTree(GameObject source, Transform parent, Dictionary<object, object> map)
         {
-            GameObject go = new GameObject(source.name, source.transform is RectTransform);
+            GameObject go = new GameObject(source.name);
             go.activeFlag = source.activeFlag;
             go.tag = source.tag;
             map[source] = go;
@@ -1239,28 +1154,6 @@ namespace UnityEngine
                     list.Add(e);
                 }
                 return list;
-            }
-            if (stub && type.IsGenericType && (type.GetGenericTypeDefinition() == typeof(Dictionary<,>) || type.GetGenericTypeDefinition() == typeof(HashSet<>)))
-            {
-                object copy = Activator.CreateInstance(type);
-                map[value] = copy;
-                if (value is IDictionary)
-                {
-                    IDictionary d = (IDictionary)copy;
-                    foreach (DictionaryEntry e in (IDictionary)value)
-                    {
-                        d[Convert(e.Key, stub, map)] = Convert(e.Value, stub, map);
-                    }
-                }
-                else
-                {
-                    MethodInfo add = type.GetMethod("Add");
-                    foreach (object item in (IEnumerable)value)
-                    {
-                        add.Invoke(copy, new object[] { Convert(item, stub, map) });
-                    }
-                }
-                return copy;
             }
             bool own = type.Assembly == stubAssembly;
             if (own || (!stub && type.IsDefined(typeof(SerializableAttribute), false) && !type.IsAbstract && !typeof(Delegate).IsAssignableFrom(type)))

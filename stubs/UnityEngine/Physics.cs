@@ -317,14 +317,9 @@ namespace UnityEngine
         public float height { get; set; } = 2f;
         public float radius { get; set; } = 0.5f;
 
-        // The last Move divided by that frame's deltaTime.
-        public Vector3 velocity { get; private set; }
-
         public void Move(Vector3 motion)
         {
             transform.position = transform.position + motion;
-            float dt = Time.deltaTime;
-            velocity = dt > 0f ? motion / dt : Vector3.zero;
         }
 
         internal override void LocalBox(out Vector3 c, out Vector3 s)
@@ -342,12 +337,9 @@ namespace UnityEngine
 
     public class Rigidbody : Component
     {
-        internal float mass = 1f;
         Vector3 force = Vector3.zero;
 
         public Vector3 velocity { get; set; } = Vector3.zero;
-        public bool useGravity { get; set; } = true;
-        public bool isKinematic { get; set; }
 
         public void AddForce(Vector3 force)
         {
@@ -359,7 +351,7 @@ namespace UnityEngine
         {
             if (mode == ForceMode.Impulse)
             {
-                velocity = velocity + force / mass;
+                velocity = velocity + force;
             }
             else
             {
@@ -384,16 +376,8 @@ namespace UnityEngine
 
         internal void Integrate(float dt)
         {
-            if (isKinematic)
-            {
-                force = Vector3.zero;
-                return;
-            }
-            Vector3 v = velocity + force * (dt / mass);
-            if (useGravity)
-            {
-                v.y += Physics.Gravity * dt;
-            }
+            Vector3 v = velocity + force * dt;
+            v.y += Physics.Gravity * dt;
             force = Vector3.zero;
             velocity = v;
             transform.position = transform.position + v * dt;

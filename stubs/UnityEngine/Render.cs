@@ -8,32 +8,22 @@ namespace UnityEngine
 {
     public static class Screen
     {
-        static int screenWidth = 1280;
-        static int screenHeight = 720;
-
         public static int width
         {
-            get { return screenWidth; }
+            get { return 1280; }
         }
 
         public static int height
         {
-            get { return screenHeight; }
-        }
-
-        // Host: sets the screen size in pixels.
-        public static void SetResolution(int width, int height, bool fullscreen)
-        {
-            screenWidth = width;
-            screenHeight = height;
+            get { return 720; }
         }
     }
 
     public class Camera : Behaviour
     {
-        public float fieldOfView { get; set; } = 60f;   // vertical, in degrees
-        public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000f;
+        public float fieldOfView { get; } = 60f;   // vertical, in degrees
+        public float nearClipPlane { get; } = 0.3f;
+        public float farClipPlane { get; } = 1000f;
 
         public float aspect
         {
@@ -165,18 +155,14 @@ namespace UnityEngine
     {
         Mesh instance;
 
-        // Host: the mesh shared with other filters.
-        public Mesh sharedMesh { get; set; }
-
-        // This filter's own copy of the shared mesh, made on first use; later reads give the same one.
+        // This filter's own mesh, made on first use (a clone gets its own copy); later reads give the same one.
         public Mesh mesh
         {
             get
             {
                 if (instance == null || instance.owner != this)
                 {
-                    Mesh source = instance != null ? instance : sharedMesh;
-                    instance = source != null ? new Mesh(source) : new Mesh();
+                    instance = instance != null ? new Mesh(instance) : new Mesh();
                     instance.owner = this;
                 }
                 return instance;
@@ -213,18 +199,9 @@ namespace UnityEngine
 
     public class Texture2D : Texture
     {
-        Texture2D()
-        {
-        }
-
         public Texture2D(int width, int height)
         {
-            this.width = width;
-            this.height = height;
         }
-
-        public int width { get; private set; }
-        public int height { get; private set; }
     }
 
     public class ParticleEmitter : Component

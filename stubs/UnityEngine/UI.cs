@@ -28,24 +28,7 @@ namespace UnityEngine.UI
 
     public abstract class LayoutGroup : MonoBehaviour
     {
-        RectOffset groupPadding;
-
-        // The group's own RectOffset, changed in place by the callers.
-        public RectOffset padding
-        {
-            get
-            {
-                // A copy made by Instantiate may still share the original's RectOffset.
-                if (groupPadding == null || !object.ReferenceEquals(groupPadding.owner, this))
-                {
-                    RectOffset own = new RectOffset();
-                    own.top = groupPadding != null ? groupPadding.top : 0;
-                    own.owner = this;
-                    groupPadding = own;
-                }
-                return groupPadding;
-            }
-        }
+        public RectOffset padding { get; } = new RectOffset();
     }
 
     public class GridLayoutGroup : LayoutGroup
