@@ -261,7 +261,7 @@ public class MenuTests : GameTest
         Assert.Equal(expected, string.Join(" ", SaveContainer.Load(SavePath).XmlSaveDatas.Select(s => s.spGameMode)));
     }
 
-    /// <summary>Loading a save restores the match in the saved level; the menu level removes the Save.</summary>
+    /// <summary>Loading a save restores the match in the saved level, whose shotguns save their own clips; the menu level removes the Save.</summary>
     [Fact]
     public void LoadSaveRestoresMatch()
     {
@@ -272,7 +272,7 @@ public class MenuTests : GameTest
         AiSpawner.Instance.kills = 7;
         AiSpawner.Instance.currentWave = 4;
         AiSpawner.Instance.zombieWaves[0].Ai[0].numberToSpawn = 3;
-        ConnectMenu.instance.Loadout = new List<Weapon> { gw[0], gw[11], gw[2], gw[5] };
+        ConnectMenu.instance.Loadout = new List<Weapon> { gw[0], gw[11], gw[2], gw[2] };
         saver.SaveGame();
         Run(1.1f);
         Application.LoadLevel(Scene.Menu);
@@ -282,8 +282,13 @@ public class MenuTests : GameTest
         Assert.Equal("SpWave Zombies LOADING True Singleplayer", $"{ConnectMenu.instance.gameMode} {ConnectMenu.instance.enemyType} {Popup.text} {Popup.gameObject.activeSelf} {Application.loadedLevelName}");
         Engine.Frame(0.02f);
         var spawner = AiSpawner.Instance;
-        Assert.Equal("Knife Grenade Shotgun Gun5", string.Join(" ", AmmoDisplay.instance.weaponManager.allWeapons.Select(w => w.weaponName)));
+        var guns = AmmoDisplay.instance.weaponManager.allWeapons;
+        Assert.Equal("Knife Grenade Shotgun Shotgun", string.Join(" ", guns.Select(w => w.weaponName)));
         Assert.Equal("40 250 7 4 3 2", $"{GameObject.FindGameObjectWithTag("Player").GetComponent<SinglePlayerDamage>().hp} {SinglePlayerGameManager.Instance.upgradePoints} {spawner.kills} {spawner.currentWave} {spawner.aiAlive.Count} {spawner.zombieWaves[0].Ai[0].numberToSpawn}");
+        guns[2].ShotGun.clips = 2;
+        guns[3].ShotGun.clips = 3;
+        Object.FindObjectOfType<GameSaver>().SaveGame();
+        Assert.Equal("2 3", $"{Saves.Last().gunOneClips} {Saves.Last().gunTwoClips}");
         Application.LoadLevel("Singleplayer menu");
         Engine.Frame(0.02f);
         Assert.True(ConnectMenu.instance.GetComponent<Save>() == null);
@@ -296,7 +301,7 @@ public class MenuTests : GameTest
         File.WriteAllText(SavePath, "<SaveCollections><Saves>");
         Scene.Persistent("SpWave", "Zombies", 3);
         Engine.Frame(0.02f);
-        Assert.Null(Saves);
+        Assert.Empty(Saves);
         Assert.Equal(0, SaveGameHandler.Instance.RankingScrollRectContent.childCount);
     }
 

@@ -128,6 +128,9 @@ public class MultiplayerTests : GameTest
         o.AddComponent<PhotonView>().isMine = false;
         o.AddComponent<SpawnProtection>();
         o.AddComponent<BoxCollider>();
+        var body = Scene.Child(o, "Body");
+        body.AddComponent<BoxCollider>();
+        body.transform.localPosition = Vector3.forward;
         o.transform.position = at;
         o.SetActive(true);
         return damage;
@@ -210,16 +213,19 @@ public class MultiplayerTests : GameTest
         Assert.Equal(29, gun.bulletsLeft);
     }
 
-    /// <summary>An online enemy spawned by the wave chases the player and hurts it, by hand or gun.</summary>
+    /// <summary>An online enemy spawned by the wave chases the player to its range and hurts it, by hand or gun, on either side of the map.</summary>
     [Theory]
     [InlineData(false, 75)]
     [InlineData(true, 70)]
     public void EnemyChasesAndHurtsThePlayer(bool guns, int hp)
     {
         Match("WaveZombies");
+        player.transform.position = new Vector3(-3, 1, 0);
         var ai = Wave(5, 100, guns);
-        Run(2.3f);
+        ai.transform.position = new Vector3(3, 1, 2);
+        Run(1.6f);
         Assert.Equal(States.Attack, ai.state);
+        Assert.Equal(guns ? 5 : 1.5f, Vector3.Distance(ai.transform.position, player.transform.position), 2);
         Assert.Equal(hp, player.GetComponent<PlayerDamage>().currentHp);
     }
 

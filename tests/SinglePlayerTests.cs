@@ -111,8 +111,8 @@ public class SinglePlayerTests : GameTest
     }
 
     [Theory]
-    [InlineData(100, 94, false)]
-    [InlineData(5, 0, true)]
+    [InlineData(100, 97, false)]
+    [InlineData(3, 0, true)]
     public void AiBulletHurtsPlayerAndZeroHpEndsMatch(int hp, int left, bool over)
     {
         var player = Level().GetComponent<SinglePlayerDamage>();

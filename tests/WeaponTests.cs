@@ -134,6 +134,23 @@ public class WeaponTests : GameTest, System.IDisposable
         }
     }
 
+    /// <summary>Rule: a held M steps one slot per finished switch, and in a vehicle the wheel and touch keep the shown gun.</summary>
+    [Fact]
+    public void HeldKeyStepsOnceAndVehicleKeepsTheGun()
+    {
+        var weapons = Level(new[] { 0, 11, 1, 2 });
+        weapons.TouchSwitchWeapon(0);
+        Run(0.6f);
+        Press(KeyCode.M);
+        Run(0.6f);
+        Assert.Equal(1, weapons.index);
+        Assert.True(weapons.allWeapons[1].gameObject.activeSelf);
+        new GameObject("Vehicles").AddComponent<VehicleDetector>().CurrentVehicle = new GameObject("Car");
+        Scroll(1f);
+        weapons.TouchSwitchWeapon(3);
+        Assert.Equal(1, weapons.index);
+    }
+
     /// <summary>Rule: key 2 switches only in a loadout of four weapons.</summary>
     [Fact]
     public void KeyTwoNeedsFourWeapons()

@@ -122,10 +122,8 @@ public class AiZombie : MonoBehaviour
     {
         Vector3 randomPoint = center + UnityEngine.Random.onUnitSphere * range;
         NavMeshHit hit;
-        // If sampling fails, hit.position is left at its default, so the agent may be sent to the
-        // origin.
-        NavMesh.SamplePosition(randomPoint, out hit, range, NavMesh.AllAreas);
-        result = hit.position;
+        // If sampling fails, the agent stays at the centre and picks again next time.
+        result = NavMesh.SamplePosition(randomPoint, out hit, range, NavMesh.AllAreas) ? hit.position : center;
     }
 }
 

@@ -113,7 +113,8 @@ public class Bullet : MonoBehaviour
                 }
             }
 
-            if (!RoomMultiplayerMenu.instance.isActiveAndEnabled && info.transform.root.GetComponentInChildren<SinglePlayerDamage>() && !firedByPlayer)
+            // A "Player"-tagged hit already took its damage above; only the knife, which skips that, takes it here.
+            if (!RoomMultiplayerMenu.instance.isActiveAndEnabled && info.transform.root.GetComponentInChildren<SinglePlayerDamage>() && !firedByPlayer && (info.transform.tag != "Player" || gameObject.name == "KnifeDamage 1(Clone)"))
             {
                 info.transform.root.GetComponentInChildren<SinglePlayerDamage>().DoDamage(damageIfImFiredByAI);
             }
@@ -431,10 +432,9 @@ public class Bullet : MonoBehaviour
             }
             Destroy(gameObject, 1f);
         }
-        // oldPos takes the position from before this frame's move, so next frame's ray starts
-        // where the bullet was last drawn and covers the whole step. At speed 500 and a 0.02 s
-        // frame that is a 10-unit ray, which keeps thin colliders from being skipped between
-        // frames.
+        // oldPos takes the position drawn before this frame's move, so next frame's ray starts one
+        // step behind the bullet and covers its last two steps. At speed 500 and a 0.02 s frame
+        // that is a 20-unit ray, which still hits an enemy that walked onto the bullet's last point.
         oldPos = transform.position;
         transform.position = newPos;
     }

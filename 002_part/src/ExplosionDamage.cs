@@ -27,6 +27,7 @@ public class ExplosionDamage : MonoBehaviour {
 
         // Apply damage to close things
         Collider[] colliders = Physics.OverlapSphere(explosionPosition, explosionRadius);
+        HashSet<Transform> playersHit = new HashSet<Transform>();
         foreach (Collider hit in colliders) {
             Vector3 closestPoint = hit.ClosestPointOnBounds(explosionPosition);
             float distance = Vector3.Distance(closestPoint, explosionPosition);
@@ -119,8 +120,8 @@ public class ExplosionDamage : MonoBehaviour {
                     }
                 } else if (hit.transform.root.GetComponent<PlayerNetworkController>() != null) {
                     // In DM every player in range is hit. In other modes only players whose
-                    // TeamName differs are hit.
-                    if (RoomMultiplayerMenu.instance.gameMode == "DM" || (hit.transform.root.gameObject.GetPhotonView().owner.customProperties["TeamName"]).ToString() != (PhotonNetwork.player.customProperties["TeamName"]).ToString()) {
+                    // TeamName differs are hit. Each player is hit once, whatever its colliders.
+                    if ((RoomMultiplayerMenu.instance.gameMode == "DM" || (hit.transform.root.gameObject.GetPhotonView().owner.customProperties["TeamName"]).ToString() != (PhotonNetwork.player.customProperties["TeamName"]).ToString()) && playersHit.Add(hit.transform.root)) {
                         hit.transform.root.GetComponent<PlayerNetworkController>().playerDamage.ICEDoDamage(hitPoints);
                     }
                 } else if (this.transform.root.gameObject.CompareTag("ExplodingRagdoll") && hit.transform.root.GetComponent<SinglePlayerDamage>()) {

@@ -158,8 +158,7 @@ public class GameSaver : MonoBehaviour
                 }
         }
         xsd.kills = AiSpawner.Instance.kills;
-        // If the list is missing (for example a fresh container whose array is null), the catch
-        // starts a new one-entry list.
+        // An empty list starts a new one-entry list; if the list is missing, the catch does.
         try
         {
             if (SaveGameHandler.Instance.saves.XmlSaveDatas.Length != 0)

@@ -260,7 +260,7 @@ public class MultiplayerAi : Photon.MonoBehaviour {
                 RaycastHit firstHit;
                 Physics.Raycast(ws.firePoint.position, posToShootAt - ws.firePoint.position, out firstHit, navMeshAgent.stoppingDistance + 1f);
                 Debug.DrawLine(ws.firePoint.position, ws.firePoint.position + (posToShootAt - ws.firePoint.position) * (navMeshAgent.stoppingDistance + 1f), Color.green);
-                if (Vector3.Angle(new Vector3(transform.position.x, transform.position.y, 0f), new Vector3(objectToAttack.transform.position.x, objectToAttack.transform.position.y, 0f)) <= 90f && firstHit.transform != null && firstHit.transform.root.transform.GetComponent<PlayerDamage>() != null) {
+                if (Vector3.Angle(transform.forward, objectToAttack.transform.position - transform.position) <= 90f && firstHit.transform != null && firstHit.transform.root.transform.GetComponent<PlayerDamage>() != null) {
                     navMeshAgent.Stop();
                     if (usesGuns) {
                         transform.LookAt(objectToAttack.transform.position);
@@ -341,7 +341,7 @@ public class MultiplayerAi : Photon.MonoBehaviour {
                 yield return new WaitForSeconds(secondsToDoAttack);
 
                 if (navMeshAgent.isOnNavMesh) {
-                    if (state == States.Attack && Vector3.Distance(transform.position, objectToAttack.transform.position) <= navMeshAgent.stoppingDistance && isAttacking) {
+                    if (state == States.Attack && objectToAttack != null && Vector3.Distance(transform.position, objectToAttack.transform.position) <= navMeshAgent.stoppingDistance && isAttacking) {
                         photonView.RPC("PlaySound", PhotonTargets.All, "Attack");
                         if (objectToAttack != null && Vector3.Distance(transform.position, objectToAttack.transform.position) <= navMeshAgent.stoppingDistance) {
                             objectToAttack.GetComponent<PlayerDamage>().ICEDoDamage(damage);
@@ -384,7 +384,7 @@ public class MultiplayerAi : Photon.MonoBehaviour {
     }
 
     private IEnumerator ToggleAttack() {
-        yield return new WaitForSeconds(GetClip("Attack").animationClip.length + 0.1f);
+        yield return new WaitForSeconds(animation.clip.length + 0.1f);
         isAttacking = false;
     }
 
@@ -502,7 +502,6 @@ public class MultiplayerAi : Photon.MonoBehaviour {
 
         Vector3 randomPoint = center + (UnityEngine.Random.onUnitSphere.normalized * range);
 
-        NavMesh.SamplePosition(randomPoint, out hit, 1.0f, NavMesh.AllAreas);
-        result = hit.position;
+        result = NavMesh.SamplePosition(randomPoint, out hit, 1.0f, NavMesh.AllAreas) ? hit.position : center;
     }
 }

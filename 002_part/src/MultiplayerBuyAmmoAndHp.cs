@@ -34,10 +34,10 @@ public class MultiplayerBuyAmmoAndHp : DalvoMex.Utilities.Unity.Singleton.Single
 
     public void HideMenu() {
         try {
-            var activeWeapon = AmmoDisplay.instance.weaponManager;
-            activeWeapon.SelectedWeapon.canFire = true;
             buyMenu.SetActive(false);
             GameResources.instance.CursorLocked = true;
+            var activeWeapon = AmmoDisplay.instance.weaponManager;
+            activeWeapon.SelectedWeapon.canFire = true;
         } catch { }
     }
 

@@ -19,10 +19,10 @@ public class MultiplayerBuyGunMenu : DalvoMex.Utilities.Unity.Singleton.Singleto
 
     public void HideMenu() {
         try {
-            var activeweapon = FindObjectOfType<WeaponManager>();
-            activeweapon.SelectedWeapon.canFire = true;
             buyMenu.SetActive(false);
             GameResources.instance.CursorLocked = true;
+            var activeweapon = FindObjectOfType<WeaponManager>();
+            activeweapon.SelectedWeapon.canFire = true;
         } catch { }
     }
 }

@@ -140,7 +140,7 @@ public class SaveContainer
 
     public SaveContainer()
     {
-
+        XmlSaveDatas = new XmlSaveData[0];
     }
 
     /// <summary>

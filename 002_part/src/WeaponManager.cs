@@ -312,7 +312,7 @@ public class WeaponManager : MonoBehaviour
 		try {
 			// Scroll or M moves up a slot; past the end the indexer throws, and the catch turns
 			// that into no switch.
-			if (CFInput.GetAxis ("Mouse ScrollWheel") > 0 || CFInput.GetKey (KeyCode.M)) {
+			if (canSwitch && (CFInput.GetAxis ("Mouse ScrollWheel") > 0 || CFInput.GetKey (KeyCode.M))) {
 				int id = index + 1;
                 
 				if (allWeapons [id] != null) {
@@ -321,10 +321,12 @@ public class WeaponManager : MonoBehaviour
 							if (VehicleDetector.instance.CurrentVehicle == null) {
 								StartCoroutine (SwitchWeapons (allWeapons [index].gameObject, allWeapons [id].gameObject));
 								motor.timeWDown = 0;
+								index = id;
 							}
 						} else {
 							motor.timeWDown = 0;
 							StartCoroutine (SwitchWeapons (allWeapons [index].gameObject, allWeapons [id].gameObject));
+							index = id;
 						}
 						if (id == 2 || id == 3) {
 							if (id == 2) {
@@ -334,12 +336,11 @@ public class WeaponManager : MonoBehaviour
 							}
 						}
 					}
-					index = id;
 				} else {
 					id = index;
 				}
 			}
-			if (CFInput.GetAxis ("Mouse ScrollWheel") < 0 || CFInput.GetKey (KeyCode.N)) {
+			if (canSwitch && (CFInput.GetAxis ("Mouse ScrollWheel") < 0 || CFInput.GetKey (KeyCode.N))) {
 				int id = index - 1;
                 
 				// Scrolling down stops at slot 2, so the first two slots are never reached this
@@ -353,10 +354,12 @@ public class WeaponManager : MonoBehaviour
 						if (VehicleDetector.instance.CurrentVehicle == null) {
 							StartCoroutine (SwitchWeapons (allWeapons [index].gameObject, allWeapons [id].gameObject));
 							motor.timeWDown = 0;
+							index = id;
 						}
 					} else {
 						StartCoroutine (SwitchWeapons (allWeapons [index].gameObject, allWeapons [id].gameObject));
 						motor.timeWDown = 0;
+						index = id;
 					}
 					if (id == 2 || id == 3) {
 						if (id == 2) {
@@ -365,7 +368,6 @@ public class WeaponManager : MonoBehaviour
 							AmmoDisplay.instance.SetGunColor (1);
 						}
 					}
-					index = id;
 				}
 			}
 		} catch {
@@ -374,17 +376,19 @@ public class WeaponManager : MonoBehaviour
 
 	public void TouchSwitchWeapon (int id)
 	{
-		// Index is set even when no switch starts, such as in a vehicle, so it can point at a
-		// weapon that is not shown.
+		// Index is set only when a switch starts, so in a vehicle it keeps pointing at the shown
+		// weapon.
 		if (allWeapons [id] != null) {
 			if(VehicleDetector.instance){
 			if (VehicleDetector.instance.CurrentVehicle == null && isActiveAndEnabled) {
 						StartCoroutine (SwitchWeapons (allWeapons [index].gameObject, allWeapons [id].gameObject));
-                    
+						index = id;
 				}
 			}
-			else if(isActiveAndEnabled)
+			else if(isActiveAndEnabled) {
 				StartCoroutine (SwitchWeapons (allWeapons [index].gameObject, allWeapons [id].gameObject));
+				index = id;
+			}
 			if (id == 2 || id == 3) {
 				if (id == 2) {
 					AmmoDisplay.instance.SetGunColor (0);
@@ -395,7 +399,6 @@ public class WeaponManager : MonoBehaviour
 				}
 			}
 		}
-		index = id;
 	}
 
 	public void TakeFirstWeapon (GameObject nextWeapon)
