@@ -19,10 +19,9 @@ public partial class MenuLinks : UnityEngine.MonoBehaviour
     }
     public void Facebook()
     {
-        System.Boolean localboolean1 = true;
         // isQuit is checked before any URL, so when it is true this handler quits the game instead
         // of opening its link; every handler in this class follows the same rule.
-        if ((isQuit == localboolean1)) 
+        if (isQuit)
         {
             UnityEngine.Application.Quit();
         }
@@ -33,8 +32,7 @@ public partial class MenuLinks : UnityEngine.MonoBehaviour
     }
     public void ValdaBex2016()
     {
-        System.Boolean localboolean2 = true;
-        if ((isQuit == localboolean2)) 
+        if (isQuit)
         {
             UnityEngine.Application.Quit();
         }
@@ -45,8 +43,7 @@ public partial class MenuLinks : UnityEngine.MonoBehaviour
     }
     public void Youtube()
     {
-        System.Boolean localboolean3 = true;
-        if ((isQuit == localboolean3)) 
+        if (isQuit)
         {
             UnityEngine.Application.Quit();
         }
@@ -57,8 +54,7 @@ public partial class MenuLinks : UnityEngine.MonoBehaviour
     }
     public void Multiplayer()
     {
-        System.Boolean localboolean4 = true;
-        if ((isQuit == localboolean4)) 
+        if (isQuit)
         {
             UnityEngine.Application.Quit();
         }
@@ -69,8 +65,7 @@ public partial class MenuLinks : UnityEngine.MonoBehaviour
     }
     public void SinglePlayer()
     {
-        System.Boolean localboolean5 = true;
-        if ((isQuit == localboolean5)) 
+        if (isQuit)
         {
             UnityEngine.Application.Quit();
         }
