@@ -22,7 +22,7 @@ public class FloatingText : MonoBehaviour
 	{
 		// The x range is -359 to 359 and the y range 0 to 359, so the drift is always sideways or
 		// upward, scaled to offsetDistance.
-		finalOffset = new Vector2((float)Random.Range(-359, 359), (float)Random.Range(0, 359)).normalized;
+		finalOffset = new Vector2(Random.Range(-359, 359), Random.Range(0, 359)).normalized;
 
 		finalOffset *= offsetDistance;
 

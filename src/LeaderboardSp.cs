@@ -31,7 +31,7 @@ public class LeaderboardSp : MonoBehaviour
         }
         foreach(Account account in accounts)
         {
-            var g = Instantiate(RankingSlot, Vector3.zero, Quaternion.identity) as GameObject;
+            var g = Instantiate(RankingSlot, Vector3.zero, Quaternion.identity);
             g.transform.SetParent(RankingScrollRectContent.transform);
             g.transform.SetAsLastSibling();
             g.GetComponent<SpRankingSlot>().account = account;

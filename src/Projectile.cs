@@ -49,7 +49,7 @@ public class Projectile : MonoBehaviour {
 
     void Kill() {
 
-        GameObject expl = Instantiate(explosion, transform.position, rotation) as GameObject;
+        GameObject expl = Instantiate(explosion, transform.position, rotation);
         // The remote flag is passed on so only the owner's explosion deals damage.
         expl.GetComponent<ExplosionDamage>().isRemote = isRemote;
         ParticleEmitter em = GetComponentInChildren<ParticleEmitter>();

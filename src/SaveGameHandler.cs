@@ -29,7 +29,7 @@ public class SaveGameHandler : Singleton<SaveGameHandler>
             // Counting down shows the newest saves first.
             for (int i = saves.XmlSaveDatas.Length - 1; i != -1; i--)
             {
-                var g = Instantiate(saveSlot, Vector3.zero, Quaternion.identity) as GameObject;
+                var g = Instantiate(saveSlot, Vector3.zero, Quaternion.identity);
                 g.transform.SetParent(RankingScrollRectContent.transform);
                 g.transform.SetAsLastSibling();
                 g.GetComponent<SaveSlot>().xsd = saves.XmlSaveDatas[i];
@@ -52,7 +52,7 @@ public class SaveGameHandler : Singleton<SaveGameHandler>
             }
             for (int i = saves.XmlSaveDatas.Length - 1; i != -1; i--)
             {
-                var g = Instantiate(saveSlot, Vector3.zero, Quaternion.identity) as GameObject;
+                var g = Instantiate(saveSlot, Vector3.zero, Quaternion.identity);
                 g.transform.SetParent(RankingScrollRectContent.transform);
                 g.transform.SetAsLastSibling();
                 g.GetComponent<SaveSlot>().xsd = saves.XmlSaveDatas[i];

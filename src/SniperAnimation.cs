@@ -76,7 +76,7 @@ public class SniperAnimation : MonoBehaviour {
 		if(canEject==true){
 
 			Rigidbody TempShell;
-			TempShell = Instantiate (shellPrefab, ejectionPort.position, ejectionPort.rotation) as Rigidbody;
+			TempShell = Instantiate (shellPrefab, ejectionPort.position, ejectionPort.rotation);
 			// Pushes the shell along the weapon's local right (50) and up (100) in a single call.
 			TempShell.AddForce(transform.right*50 + transform.up*100);
 		}
@@ -96,7 +96,7 @@ public class SniperAnimation : MonoBehaviour {
 		// The loop queues ReloadMiddle ceil(ReloadMiddleRepeat) times, for example 3 clips for
 		// 2.5, at default speed. clipLength uses the unrounded value.
 		for (int i = 0; i < ReloadMiddleRepeat; i++) {
-			AnimationState ReloadMiddleAnim = GetComponent<Animation>().CrossFadeQueued(ReloadMiddle);
+			GetComponent<Animation>().CrossFadeQueued(ReloadMiddle);
 		}		
 		
 		AnimationState ReloadEndAnim = GetComponent<Animation>().CrossFadeQueued(ReloadEnd);			

@@ -58,7 +58,7 @@ public class WeaponAnimation : MonoBehaviour
 		if (canEject) {
 			// Runs only when canEject is set; shellPrefab and ejectionPort must both be assigned,
 			// or this line throws.
-			Rigidbody clone = Instantiate (shellPrefab, ejectionPort.position, ejectionPort.rotation) as Rigidbody;
+			Rigidbody clone = Instantiate (shellPrefab, ejectionPort.position, ejectionPort.rotation);
 			clone.AddForce (transform.right * 50 + transform.up * 100);
 		}
 	}

@@ -78,7 +78,7 @@ public class WeaponManager : MonoBehaviour
 			Destroy (weap.gameObject);
 		}
 		foreach (Weapon wp in ConnectMenu.instance.Loadout) {
-			GameObject Weapon = Instantiate (wp.Prefab, transform.position + wp.OffsetFromCamera, Quaternion.identity) as GameObject;
+			GameObject Weapon = Instantiate (wp.Prefab, transform.position + wp.OffsetFromCamera, Quaternion.identity);
 			Weapon.transform.SetParent (this.transform);
 			allWeapons.Add (Weapon.GetComponent<WeaponScript> ());
 			Weapon.GetComponent<WeaponScript> ().weaponManager = this;
@@ -210,7 +210,7 @@ public class WeaponManager : MonoBehaviour
 			}
 			// The knife is never recreated here, even when it is in the loadout.
 			if (!s && wp.Name != "Knife") {    
-				GameObject Weapon = Instantiate (wp.Prefab, transform.position + wp.OffsetFromCamera, Quaternion.identity) as GameObject;
+				GameObject Weapon = Instantiate (wp.Prefab, transform.position + wp.OffsetFromCamera, Quaternion.identity);
 				Weapon.transform.SetParent (this.transform);
 				allWeapons.Add (Weapon.GetComponent<WeaponScript> ());
 			}
