@@ -28,28 +28,28 @@ public class MultiplayerBuyAmmoAndHp : DalvoMex.Utilities.Unity.Singleton.Single
     public void ShowMenu() {
         buyMenu.SetActive(true);
 
-        var activeWeapon = AmmoDisplay.instance.weaponManager;
-        activeWeapon.SelectedWeapon.canFire = false;
+        var weaponManager = AmmoDisplay.instance.weaponManager;
+        weaponManager.SelectedWeapon.canFire = false;
     }
 
     public void HideMenu() {
         try {
             buyMenu.SetActive(false);
             GameResources.instance.CursorLocked = true;
-            var activeWeapon = AmmoDisplay.instance.weaponManager;
-            activeWeapon.SelectedWeapon.canFire = true;
+            var weaponManager = AmmoDisplay.instance.weaponManager;
+            weaponManager.SelectedWeapon.canFire = true;
         } catch { }
     }
 
     public void BuyHp() {
-        var bt = RoomMultiplayerMenu.instance.Player.GetComponent<PlayerDamage>();
+        var playerDamage = RoomMultiplayerMenu.instance.Player.GetComponent<PlayerDamage>();
         if (IngameInterface.instance.upgradePoints - m_costOfHp < -0.1) {
             Feedback.ShowPopup("You need $" + m_costOfHp + " to buy full hp.", 3f);
         }
         else {
-            if (bt.currentHp != 100) {
+            if (playerDamage.currentHp != 100) {
                 Feedback.ShowPopup("You have brought full hp for $" + m_costOfHp, 2f);
-                bt.currentHp = 100;
+                playerDamage.currentHp = 100;
                 IngameInterface.instance.upgradePoints -= m_costOfHp;
                 Audio.instance.PlaySound(m_buySound, 1, transform.position);
             }

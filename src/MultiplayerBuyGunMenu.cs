@@ -11,8 +11,8 @@ public class MultiplayerBuyGunMenu : DalvoMex.Utilities.Unity.Singleton.Singleto
     }
 
     public void ShowMenu() {
-        var activeweapon = FindObjectOfType<WeaponManager>();
-        activeweapon.SelectedWeapon.canFire = false;
+        var weaponManager = FindObjectOfType<WeaponManager>();
+        weaponManager.SelectedWeapon.canFire = false;
         buyMenu.SetActive(true);
         GameResources.instance.CursorLocked = false;
     }
@@ -21,8 +21,8 @@ public class MultiplayerBuyGunMenu : DalvoMex.Utilities.Unity.Singleton.Singleto
         try {
             buyMenu.SetActive(false);
             GameResources.instance.CursorLocked = true;
-            var activeweapon = FindObjectOfType<WeaponManager>();
-            activeweapon.SelectedWeapon.canFire = true;
+            var weaponManager = FindObjectOfType<WeaponManager>();
+            weaponManager.SelectedWeapon.canFire = true;
         } catch { }
     }
 }

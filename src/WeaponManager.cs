@@ -39,11 +39,11 @@ public class WeaponManager : MonoBehaviour
 	bool Initialized;
 
 	FPSinput motor;
-	public static WeaponManager i;
+	public static WeaponManager instance;
 
 	void Awake ()
 	{
-		i = this;
+		instance = this;
 		// Online matches show the weapon grid and start the grenade button label at 3.
 		if (!ConnectMenu.instance.gameMode.Contains ("Sp")) {
 			RoomMultiplayerMenu.instance.weaponsAvailableGrid.SetActive (true);
@@ -119,7 +119,7 @@ public class WeaponManager : MonoBehaviour
 	{
 		// Waits until at least one weapon is active in the hierarchy before choosing the first
 		// weapon.
-		while (test()) {
+		while (NoWeaponActive ()) {
 			yield return new WaitForEndOfFrame ();
 		}
 
@@ -151,7 +151,7 @@ public class WeaponManager : MonoBehaviour
 
 	}
 
-	bool test ()
+	bool NoWeaponActive ()
 	{
 		foreach (WeaponScript w in allWeapons) {
 			if (w.gameObject.activeInHierarchy) {
@@ -179,15 +179,15 @@ public class WeaponManager : MonoBehaviour
 			}
 		}
 		foreach (WeaponScript w in allWeapons) {
-			bool s = false;
+			bool keep = false;
 			foreach (Weapon wp in ConnectMenu.instance.Loadout) {
 				// A weapon is kept if the loadout names it or if it is the ToolSpade.
 				if (w.weaponName == wp.Name || w.weaponName == "ToolSpade") {
-					s = true;
+					keep = true;
 					break;
 				}
 			}
-			if (!s) {
+			if (!keep) {
 				DestroyImmediate (w.gameObject);
 			}
 		}
@@ -201,15 +201,15 @@ public class WeaponManager : MonoBehaviour
 		}
 
 		foreach (Weapon wp in ConnectMenu.instance.Loadout) {
-			bool s = false;
+			bool found = false;
 			foreach (WeaponScript w in allWeapons) {
 				if (w.weaponName == wp.Name) {
-					s = true;
+					found = true;
 					break;
 				}
 			}
 			// The knife is never recreated here, even when it is in the loadout.
-			if (!s && wp.Name != "Knife") {    
+			if (!found && wp.Name != "Knife") {    
 				GameObject Weapon = Instantiate (wp.Prefab, transform.position + wp.OffsetFromCamera, Quaternion.identity);
 				Weapon.transform.SetParent (this.transform);
 				allWeapons.Add (Weapon.GetComponent<WeaponScript> ());
