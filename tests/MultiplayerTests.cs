@@ -182,7 +182,7 @@ public class MultiplayerTests : GameTest
         Assert.Equal("$80", menu.buyMenu.GetComponentsInChildren<Text>()[3].text);
     }
 
-    /// <summary>Job: the online player hands itself to the room and to the wave's humans; another player's joins only the humans.</summary>
+    /// <summary>The online player hands itself to the room and to the wave's humans; another player's joins only the humans.</summary>
     [Fact]
     public void OnlinePlayerJoinsTheRoom()
     {
@@ -287,7 +287,7 @@ public class MultiplayerTests : GameTest
         Assert.Equal(x, box.transform.position.x);
     }
 
-    /// <summary>Rule: over many starts the object mover picks each spawn point, the last one too.</summary>
+    /// <summary>Over many starts the object mover picks each spawn point, the last one too.</summary>
     [Fact]
     public void ObjectMoverPicksTheLastSpawnPointToo()
     {

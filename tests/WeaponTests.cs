@@ -97,7 +97,7 @@ public class WeaponTests : GameTest, System.IDisposable
         return prefab;
     }
 
-    /// <summary>Job: the default loadout is knife, grenade and gun, and the gun in slot 2 is taken first.</summary>
+    /// <summary>The default loadout is knife, grenade and gun, and the gun in slot 2 is taken first.</summary>
     [Fact]
     public void DefaultLoadoutTakesTheGunInSlotTwo()
     {
@@ -109,7 +109,7 @@ public class WeaponTests : GameTest, System.IDisposable
         Assert.Equal(0, weapons.allWeapons[1].grenadeLauncher.ammoCount);
     }
 
-    /// <summary>Job: keys 1 and 2 and the scroll wheel switch between the two guns, scrolling stops at both ends.</summary>
+    /// <summary>Keys 1 and 2 and the scroll wheel switch between the two guns, scrolling stops at both ends.</summary>
     [Fact]
     public void KeysAndScrollSwitchGuns()
     {
@@ -134,7 +134,7 @@ public class WeaponTests : GameTest, System.IDisposable
         }
     }
 
-    /// <summary>Rule: a held M steps one slot per finished switch, and in a vehicle the wheel and touch keep the shown gun.</summary>
+    /// <summary>A held M steps one slot per finished switch, and in a vehicle the wheel and touch keep the shown gun.</summary>
     [Fact]
     public void HeldKeyStepsOnceAndVehicleKeepsTheGun()
     {
@@ -151,7 +151,7 @@ public class WeaponTests : GameTest, System.IDisposable
         Assert.Equal(1, weapons.index);
     }
 
-    /// <summary>Rule: key 2 switches only in a loadout of four weapons.</summary>
+    /// <summary>Key 2 switches only in a loadout of four weapons.</summary>
     [Fact]
     public void KeyTwoNeedsFourWeapons()
     {
@@ -162,7 +162,7 @@ public class WeaponTests : GameTest, System.IDisposable
         Assert.True(weapons.allWeapons[2].gameObject.activeSelf);
     }
 
-    /// <summary>Job: holding fire shoots the clip empty, reloads from the clips and fills the clip after the reload time.</summary>
+    /// <summary>Holding fire shoots the clip empty, reloads from the clips and fills the clip after the reload time.</summary>
     [Fact]
     public void MachineGunFiresUntilItReloads()
     {
@@ -182,7 +182,7 @@ public class WeaponTests : GameTest, System.IDisposable
         Assert.Equal(3, gun.machineGun.clips);
     }
 
-    /// <summary>Rule: a gun switched away during its reload reloads again when it is taken back.</summary>
+    /// <summary>A gun switched away during its reload reloads again when it is taken back.</summary>
     [Fact]
     public void ReloadCutOffBySwitchingStartsAgain()
     {
@@ -201,7 +201,7 @@ public class WeaponTests : GameTest, System.IDisposable
         Assert.Equal(3, gun.machineGun.clips);
     }
 
-    /// <summary>Rule: a single-fire gun shoots once per press; an empty gun with no clips neither shoots nor reloads.</summary>
+    /// <summary>A single-fire gun shoots once per press; an empty gun with no clips neither shoots nor reloads.</summary>
     [Fact]
     public void SingleFireAndEmptyGun()
     {
@@ -223,7 +223,7 @@ public class WeaponTests : GameTest, System.IDisposable
         Assert.Equal(2, Shots());
     }
 
-    /// <summary>Rule: holding W past the run delay plays the gun's Run clip, letting go plays Idle.</summary>
+    /// <summary>Holding W past the run delay plays the gun's Run clip, letting go plays Idle.</summary>
     [Fact]
     public void GunRunsWhileForwardIsHeld()
     {
@@ -238,7 +238,7 @@ public class WeaponTests : GameTest, System.IDisposable
         Assert.True(Playing(gun, "Idle"));
     }
 
-    /// <summary>Job: the nade button throws a grenade that explodes beside a zombie, which loses health; with none left it does nothing.</summary>
+    /// <summary>The nade button throws a grenade that explodes beside a zombie, which loses health; with none left it does nothing.</summary>
     [Fact]
     public void NadeButtonThrowsGrenadeThatHurts()
     {
@@ -261,7 +261,7 @@ public class WeaponTests : GameTest, System.IDisposable
         Assert.InRange(ai.health, 900, 999);
     }
 
-    /// <summary>Job: the crosshair rests at 40, spreads while firing and walking, and is hidden while aiming.</summary>
+    /// <summary>The crosshair rests at 40, spreads while firing and walking, and is hidden while aiming.</summary>
     [Fact]
     public void CrosshairSpreadsAndHidesWhileAiming()
     {
@@ -282,7 +282,7 @@ public class WeaponTests : GameTest, System.IDisposable
         Assert.Equal(-1, Spread());
     }
 
-    /// <summary>Job: the sniper scope covers the screen and hides the arms while aiming only.</summary>
+    /// <summary>The sniper scope covers the screen and hides the arms while aiming only.</summary>
     [Fact]
     public void SniperScopeDrawnWhileAiming()
     {
@@ -300,7 +300,7 @@ public class WeaponTests : GameTest, System.IDisposable
         Assert.True(arms.activeSelf);
     }
 
-    /// <summary>Rule: the sniper shoots once per click and reloads through SniperAnimation's queued clips.</summary>
+    /// <summary>The sniper shoots once per click and reloads through SniperAnimation's queued clips.</summary>
     [Fact]
     public void SniperReloadsThroughItsAnimation()
     {
@@ -315,7 +315,7 @@ public class WeaponTests : GameTest, System.IDisposable
         Assert.Equal(30, sniper.machineGun.bulletsLeft);
     }
 
-    /// <summary>Job: walking into a weapon item sets WeaponToPick, leaving an earlier item keeps the later one, leaving it clears.</summary>
+    /// <summary>Walking into a weapon item sets WeaponToPick, leaving an earlier item keeps the later one, leaving it clears.</summary>
     [Fact]
     public void PickupTriggerSetsAndClearsWeaponToPick()
     {
@@ -342,7 +342,7 @@ public class WeaponTests : GameTest, System.IDisposable
         }
     }
 
-    /// <summary>Job: Start sets the light silently from turnOn, each press of G toggles it with a click.</summary>
+    /// <summary>Start sets the light silently from turnOn, each press of G toggles it with a click.</summary>
     [Theory, InlineData(false), InlineData(true)]
     public void GTogglesFlashlight(bool on)
     {
